@@ -368,7 +368,7 @@ namespace BraraVik
 
         private static void SetModelValueDdl(object model, Control tb, string prefix)
         {
-            var TBname = tb.ID.TrimStart(prefix.ToCharArray());
+            var TBname = tb.ID.Substring(prefix.Length);
             var TBValue = PropertyHelper.GetString(tb, "SelectedValue");
             PropertyHelper.SetProperty(model, TBname, TBValue);
         }

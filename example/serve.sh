@@ -10,7 +10,7 @@ dotnet build "$site/../src/BraraVik.csproj" -nologo -v q -o "$site/bin"
 mcs -target:library -r:System.Web.dll -out:"$site/bin/GMDatePicker.dll" "$site/../stubs/GMDatePicker.cs"
 
 run=$(mktemp -d)
-chmod 755 "$run"
+chmod 755 "$run"   # nginx's workers run as nobody and keep request bodies here
 pids=()
 stop() { kill "${pids[@]}" 2>/dev/null || true; wait || true; rm -rf "$run"; }
 trap stop EXIT

@@ -333,12 +333,16 @@ namespace BraraVik
 
         }
 
+        //网站会执行的文件类型，不能保存到网站目录下
+        private static readonly string[] ServerExecutableExtensions = { ".aspx", ".asmx", ".ashx", ".asax", ".ascx", ".axd", ".master", ".config", ".svc", ".xamlx", ".cshtml", ".vbhtml", ".asp", ".asa", ".cer", ".cdx", ".shtml", ".shtm", ".stm", ".soap", ".rem", ".php" };
+
         private static string GetUploadFileName(FileUpload fu)
         {
             string name = fu.FileName ?? string.Empty;
             int index = name.LastIndexOfAny(new[] { '/', '\\', ':' });
             name = index >= 0 ? name.Substring(index + 1) : name;
-            if (name.Trim().Trim('.').Length == 0)
+            string extension = System.IO.Path.GetExtension(name.TrimEnd('.', ' '));
+            if (name.Trim().Trim('.').Length == 0 || Array.Exists(ServerExecutableExtensions, e => e.Equals(extension, StringComparison.OrdinalIgnoreCase)))
             {
                 throw new Exception("文件名无效");
             }

@@ -39,24 +39,32 @@ namespace BraraVik.Tests
 
                 const string p = "ctl00$ContentPlaceHolder1$";
                 byte[] doc = Encoding.UTF8.GetBytes("doc body"), photo = { 1, 2, 3, 4, 5 };
-                var form = new MultipartFormDataContent();
-                foreach (Match m in Regex.Matches(page, "id=\"(__VIEWSTATE|__EVENTVALIDATION)\" value=\"([^\"]*)\""))
-                    form.Add(new StringContent(m.Groups[2].Value), m.Groups[1].Value);
-                form.Add(new StringContent("Bob"), p + "txtName");
-                form.Add(new StringContent("42"), p + "txtAge");
-                form.Add(new StringContent("IT"), p + "ddlDept");
-                form.Add(new StringContent("on"), p + "chkActive");
-                form.Add(new StringContent("2000-01-02"), p + "txtBirthday");
-                form.Add(new ByteArrayContent(photo), p + "txtPhoto", "photo.bin");
-                form.Add(new ByteArrayContent(doc), p + "txtDoc", "doc.txt");
-                form.Add(new StringContent("Save"), p + "btnSave");
-                string saved = await (await client.PostAsync(url, form)).Content.ReadAsStringAsync();
+                Func<string, Task<string>> save = async docName =>
+                {
+                    var form = new MultipartFormDataContent();
+                    foreach (Match m in Regex.Matches(page, "id=\"(__VIEWSTATE|__EVENTVALIDATION)\" value=\"([^\"]*)\""))
+                        form.Add(new StringContent(m.Groups[2].Value), m.Groups[1].Value);
+                    form.Add(new StringContent("Bob"), p + "txtName");
+                    form.Add(new StringContent("42"), p + "txtAge");
+                    form.Add(new StringContent("IT"), p + "ddlDept");
+                    form.Add(new StringContent("on"), p + "chkActive");
+                    form.Add(new StringContent("2000-01-02"), p + "txtBirthday");
+                    form.Add(new ByteArrayContent(photo), p + "txtPhoto", "photo.bin");
+                    form.Add(new ByteArrayContent(doc), p + "txtDoc", docName);
+                    form.Add(new StringContent("Save"), p + "btnSave");
+                    return await (await client.PostAsync(url, form)).Content.ReadAsStringAsync();
+                };
+                string saved = await save("doc.txt");
 
                 Assert.Contains("Saved: Name=Bob; Age=42; Dept=IT; Active=1; Birthday=2000-01-02; Photo=5 bytes; PhotoSavePath=photo.bin; Doc=upload/", saved);
                 Assert.Contains("Root: http://127.0.0.1:" + port + "/", saved);
                 string file = Path.Combine(root, "example", Regex.Match(saved, @"Doc=(upload/\d{8}/doc\.txt)").Groups[1].Value);
                 Assert.Equal(doc, File.ReadAllBytes(file));
                 File.Delete(file);
+
+                // a page the site would run is not saved under the site
+                Assert.Contains("Document 类型错误", await save("page.aspx"));
+                Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(file), "page.aspx")));
             }
             finally
             {

@@ -127,8 +127,7 @@ namespace BraraVik
         {
             string prefix = "txt";
             string TBname = tb.ID.Substring(prefix.Length);
-            string tempValue = model;
-            PropertyHelper.SetProperty(tb, "DateString", tempValue);
+            PropertyHelper.SetProperty(tb, "DateString", model);
         }
 
         private static void SetControlValueChk(object model, Control tb, string prefix)
@@ -147,9 +146,8 @@ namespace BraraVik
         {
             string prefix = "chk";
             string chkName = tb.ID.TrimStart(prefix.ToCharArray());
-            string tempValue = model;
             bool chkValue = false;
-            if (tempValue == "1")
+            if (model == "1")
             {
                 chkValue = true;
             }
@@ -166,7 +164,7 @@ namespace BraraVik
 
         public static void SetControlValueDdl(Control tb, string tempValue)
         {
-            DropDownList item = (tb) as DropDownList;
+            DropDownList item = tb as DropDownList;
             ListItem li = item.Items.FindByValue(tempValue);
             if (li != null)
             {
@@ -185,8 +183,7 @@ namespace BraraVik
         private static void SetControlValueTxt(string model, Control tb, string prefix)
         {
             string TBname = tb.ID.Substring(prefix.Length);
-            string tempValue = model;
-            PropertyHelper.SetProperty(tb, "Text", tempValue);
+            PropertyHelper.SetProperty(tb, "Text", model);
         }
 
         #endregion
@@ -289,7 +286,7 @@ namespace BraraVik
                 format = @"DB|SaveName|FileUpload/{0}";
             }
             var TBname = tb.ID.Substring(prefix.Length);
-            var fu = (tb) as FileUpload;
+            var fu = tb as FileUpload;
             string saveType = format.Split('|')[0];
             string saveName = format.Split('|')[1];
             string saveDir = format.Split('|')[2];
@@ -308,11 +305,11 @@ namespace BraraVik
                     //再保存到指定路径
                     if (saveName == "SaveName")
                     {
-                        saveName = BraraVik.MineName.GetDateTimeDir() + uploadName;
+                        saveName = MineName.GetDateTimeDir() + uploadName;
                     }
                     else if (saveName == "Random")
                     {
-                        saveName = BraraVik.MineName.GetDateTimePath() + System.IO.Path.GetExtension(uploadName);
+                        saveName = MineName.GetDateTimePath() + System.IO.Path.GetExtension(uploadName);
                     }
                     else
                     {
@@ -395,8 +392,7 @@ namespace BraraVik
 
         public static Control GetContentPlace(string name, Page p)
         {
-            Control conPlace = (p.Controls[0].FindControl(name));
-            return conPlace;
+            return p.Controls[0].FindControl(name);
         }
 
         #endregion
@@ -423,7 +419,7 @@ namespace BraraVik
             {
                 typeNames[i] = typeNames[i] + ".";
             }
-            int lastIndex = (typeNames.Length - 1);
+            int lastIndex = typeNames.Length - 1;
             string lastItem = typeNames[lastIndex];
             lastItem = lastItem.Remove(0, 1).Insert(0, "B");
             typeNames[lastIndex] = lastItem;
@@ -441,8 +437,7 @@ namespace BraraVik
             //尝试匹配输入的字符串
             Match m = r.Match(p);
 
-            string typeName = m.Value;
-            return typeName;
+            return m.Value;
         }
 
         private static FieldInfo GetFieldInfo(object o, string fieldName)
@@ -490,7 +485,7 @@ namespace BraraVik
                     continue;
                 }
 
-                TextBox tb = (c as TextBox);
+                TextBox tb = c as TextBox;
 
                 if (tb == null)
                 {
@@ -519,7 +514,7 @@ namespace BraraVik
                     continue;
                 }
 
-                TextBox tb = (c as TextBox);
+                TextBox tb = c as TextBox;
 
                 if (tb == null)
                 {

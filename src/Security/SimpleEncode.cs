@@ -91,15 +91,13 @@ namespace BraraVik.Security
         {
             str = HttpUtility.UrlEncode(str);
             string strOut = "";
-            string crypto = str;
-            for (int x = 0; x < crypto.Length; x++)
+            for (int x = 0; x < str.Length; x++)
             {
-                char ch = crypto[x];
+                char ch = str[x];
                 int k = this.FromString(ch) + this.Offset;
                 if (k >= this.Length)
                     k -= this.Length;
-                string s = this.Characters[k].ToString();
-                strOut += s;
+                strOut += this.Characters[k];
 
             }
             return strOut;
@@ -113,15 +111,13 @@ namespace BraraVik.Security
         public string Decode(string str)
         {
             string strOut = "";
-            string crypto = str;
-            for (int x = 0; x < crypto.Length; x++)
+            for (int x = 0; x < str.Length; x++)
             {
-                char ch = crypto[x];
+                char ch = str[x];
                 int k = this.FromString(ch) - this.Offset;
                 if (k < 0)
                     k += this.Length;
-                string s = this.Characters[k].ToString();
-                strOut += s;
+                strOut += this.Characters[k];
 
             }
             strOut = HttpUtility.UrlDecode(strOut);

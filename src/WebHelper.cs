@@ -59,12 +59,12 @@ namespace BraraVik
         ///<param name="tb">输入控件</param>
         public static void SetControlValue(object model, Control tb)
         {
-            SetSCControlValue(model, tb, string.Empty, null);
+            SetControlValue(model, tb, string.Empty, null);
         }
 
         public static void SetControlValue(object model, Control tb, string format)
         {
-            SetSCControlValue(model, tb, string.Empty, format);
+            SetControlValue(model, tb, string.Empty, format);
         }
 
 
@@ -86,11 +86,11 @@ namespace BraraVik
         /// <param name="tb">输入控件</param>
         public static void SetSCControlValue(object model, Control tb, string format)
         {
-            SetSCControlValue(model, tb, "sc", format);
+            SetControlValue(model, tb, "sc", format);
         }
 
 
-        private static void SetSCControlValue(object model, Control tb, string prefix, string format)
+        private static void SetControlValue(object model, Control tb, string prefix, string format)
         {
             if (tb == null || model == null)
             { return; }
